@@ -140,13 +140,16 @@ namespace rennevel
             public override void Eval(string[] args)
             {
                 string path = null;
-                // With no argument a file dialog is shown; if it is cancelled, path stays null and
-                // is still passed to Browse.
+                // With no argument a file dialog is shown; if it is cancelled, nothing is viewed.
                 if (args.Length == 1) {
                     OpenFileDialog dialog = new OpenFileDialog();
                     if (dialog.ShowDialog() == DialogResult.OK)
                     {
                         path = dialog.FileName;
+                    }
+                    else
+                    {
+                        return;
                     }
                 } else {
                     // Only args[1] is used, so a path that contains spaces is cut at the first

@@ -58,8 +58,9 @@ namespace rennevel
             var start = 0;
             var end = 0;
             // Walks left from the clicked character to the nearest opening bracket; inner spaces
-            // are skipped, e.g. "< a.txt >" gives start at 'a'.
-            for(int i = index; i >= first; --i)
+            // are skipped, e.g. "< a.txt >" gives start at 'a'. A click past the end of the text
+            // starts at its last character.
+            for(int i = Math.Min(index, m_rtb.Text.Length-1); i >= first; --i)
             {
                 if (m_rtb.Text[i] == '<' || 
                     m_rtb.Text[i] == '[')
@@ -274,10 +275,11 @@ namespace rennevel
             }
             else if (selected == "..")
             {
-                // Drops the last path part, e.g. "C:\a\b" gives "C:\a"; "C:\a" gives "C:", which
-                // has no backslash and falls through to "\".
-                var folder = Folder.Substring(0, Folder.LastIndexOf("\\"));
-                if (folder.IndexOf("\\") >= 0)
+                // Drops the last path part after '\' or '/', e.g. "C:\a\b" gives "C:\a" and
+                // "/a/b" gives "/a"; "C:\a" gives "C:" and "/a" gives "", which have no separator
+                // and fall through to "\".
+                var folder = Folder.Substring(0, Folder.LastIndexOfAny(new char[] { '\\', '/' }));
+                if (folder.IndexOfAny(new char[] { '\\', '/' }) >= 0)
                 {
                     ChangeFolder(folder);
                 }

@@ -76,6 +76,7 @@ namespace rennevel
             m_title.ForeColor = Color.White;
             m_title.Dock = DockStyle.Left;
             m_title.Font = font;
+            m_title.AutoSize = true;
 
             m_close = new Label();
             m_titlebar.Controls.Add(m_close);

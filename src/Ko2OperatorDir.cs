@@ -146,7 +146,8 @@ namespace rennevel
             }
             rtb = folderView.GetRichTextBox();
             rtb.Text = "";
-            folderView.Folder = folder;
+            // The full path is kept, so ".." can drop its last part for a relative name too.
+            folderView.Folder = new DirectoryInfo(folder).FullName;
             DirCommand(folder, rtb);
         }
     }

@@ -75,7 +75,7 @@ namespace rennevel
 
         /// <summary>
         /// Depth-first search for a hosted view by Name; the first match in child order wins, null
-        /// if none.
+        /// if none. Frames that host no view are passed over.
         /// </summary>
         public Ko2View FindView(string name)
         {
@@ -91,7 +91,7 @@ namespace rennevel
                         return view;
                     }
                 }
-                else if (m_views[i] is Ko2FrameView)
+                else if (m_views[i] is Ko2FrameView && ((Ko2FrameView)m_views[i]).View != null)
                 {
                     Console.WriteLine("FindView::Ko2FrameView::Name=" + ((Ko2FrameView)m_views[i]).View.Name);
                     if (((Ko2FrameView)m_views[i]).View.Name == name)

@@ -29,7 +29,8 @@ namespace rennevel
 
         public void ViewFile(string file)
         {
-            var uri = new System.Uri(file);
+            // A relative name is made full first, as a Uri takes only absolute paths.
+            var uri = new System.Uri(System.IO.Path.GetFullPath(file));
             // AbsoluteUri turns a local path into a file: URI for the browser.
             m_browser.Navigate(uri.AbsoluteUri);
         }

@@ -95,14 +95,21 @@ namespace rennevel
         }
 
         /// <summary>
-        /// Closes a frame assumed to sit alone in splitView1 under splitView0. The remaining
-        /// sibling's frame is lifted into splitView0, collapsing one nesting level.
+        /// Closes a frame assumed to sit alone in splitView1 under splitView0. When the remaining
+        /// sibling holds a single child (a frame or a split), that child is lifted into
+        /// splitView0, collapsing one nesting level; a sibling holding more children stays.
         /// </summary>
         public void DeleteView(Ko2FrameView frame)
         {
             var splitView1 = (Ko2SplitView)frame.Holder;
             var splitView0 = (Ko2SplitView)splitView1.Holder;
-            
+
+            // Mono loses the keyboard for good when the focused control is disposed, so the
+            // console takes the focus first.
+            if (frame.ContainsFocus)
+            {
+                ConsoleView.GetRichTextBox().Focus();
+            }
             splitView1.Remove(frame);
             frame.Dispose();
 
@@ -110,12 +117,15 @@ namespace rennevel
             splitView1.Dispose();
 
             var container = (Ko2ContainerView)splitView0.Controls[0];
-            var lastFrameView = (Ko2FrameView)container.Controls[0];
+            if (container.Controls.Count == 1)
+            {
+                var lastView = (Ko2ContainerView)container.Controls[0];
 
-            splitView0.Remove(container);
-            splitView0.Add(lastFrameView);
+                splitView0.Remove(container);
+                splitView0.Add(lastView);
 
-            container.Dispose();
+                container.Dispose();
+            }
 
             splitView0.Positioning();
 
