@@ -103,7 +103,7 @@ namespace rennevel
         {
             var splitView1 = (Ko2SplitView)frame.Holder;
             var splitView0 = (Ko2SplitView)splitView1.Holder;
-
+            
             // Mono loses the keyboard for good when the focused control is disposed, so the
             // console takes the focus first.
             if (frame.ContainsFocus)
@@ -119,10 +119,10 @@ namespace rennevel
             var container = (Ko2ContainerView)splitView0.Controls[0];
             if (container.Controls.Count == 1)
             {
-                var lastView = (Ko2ContainerView)container.Controls[0];
+                var lastFrameView = (Ko2ContainerView)container.Controls[0];
 
                 splitView0.Remove(container);
-                splitView0.Add(lastView);
+                splitView0.Add(lastFrameView);
 
                 container.Dispose();
             }
