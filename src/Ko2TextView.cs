@@ -61,6 +61,9 @@ namespace rennevel
         void Ko2TextView_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             Desktop.ChangeActiveFrame(Holder);
+            // Mono's click alone gives no keyboard focus once a focused control or a dialog is
+            // gone, so the box takes it here.
+            m_rtb.Focus();
         }
 
         public RichTextBox GetRichTextBox()

@@ -104,12 +104,6 @@ namespace rennevel
             var splitView1 = (Ko2SplitView)frame.Holder;
             var splitView0 = (Ko2SplitView)splitView1.Holder;
             
-            // Mono loses the keyboard for good when the focused control is disposed, so the
-            // console takes the focus first.
-            if (frame.ContainsFocus)
-            {
-                ConsoleView.GetRichTextBox().Focus();
-            }
             splitView1.Remove(frame);
             frame.Dispose();
 

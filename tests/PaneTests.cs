@@ -67,6 +67,7 @@ namespace rennevel.Tests
             CloseFrame(Folder.Holder);
             Assert.Equal(new[] { "Console" }, Titles());
             Assert.Equal(Root.ClientSize.Width, m_form.ConsoleView.Holder.Width);
+            Click(ConsoleBox, 5, 5);
             Assert.True(ConsoleBox.Focused);
         }
 
