@@ -149,8 +149,10 @@ namespace rennevel
                     }
                     else
                     {
+                        dialog.Dispose();
                         return;
                     }
+                    dialog.Dispose();
                 } else {
                     // Only args[1] is used, so a path that contains spaces is cut at the first
                     // space.

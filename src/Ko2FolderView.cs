@@ -224,7 +224,7 @@ namespace rennevel
                     if (m_dragging)
                     {
                         DragDropEffects effect = 
-                            m_rtb.DoDragDrop(Folder + "\\" + m_selected, 
+                            m_rtb.DoDragDrop(Folder.TrimEnd('\\', '/') + "\\" + m_selected, 
                                              DragDropEffects.All);
                         // Clearing the selection stops MouseUp from also treating the drag as a
                         // click.
@@ -290,9 +290,10 @@ namespace rennevel
             }
             else
             {
-                // Entries are joined to Folder with a backslash; folders open in place and
+                // Entries are joined to Folder with one backslash, so at a root such as "\" or
+                // "C:\" no doubled separator makes a network path; folders open in place and
                 // anything else goes to the file browser.
-                var path = Folder + "\\" + selected;
+                var path = Folder.TrimEnd('\\', '/') + "\\" + selected;
                 if (System.IO.Directory.Exists(path))
                 {
                     ChangeFolder(path);

@@ -110,24 +110,23 @@ namespace rennevel
 
         private System.Drawing.Image LoadImage(string filename)
         {
-            // Image.FromStream needs its stream to stay open for the life of the image, so closing
-            // it here can break later drawing for some formats.
-            FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            // Image.FromStream needs its stream to stay open for the life of the image, so the
+            // file is read whole and closed at once, and the memory stream is left open.
+            MemoryStream stream = new MemoryStream(File.ReadAllBytes(filename));
             Image image = System.Drawing.Image.FromStream(stream);
-            stream.Close();
             return image;
         }
 
         /// <summary>
         /// The image is drawn by the Paint handler from m_image; m_pb.Image itself is never set in
-        /// this view.
+        /// this view. The image viewed before is disposed.
         /// </summary>
         public void ViewFile(string file)
         {
-            if (m_pb.Image != null)
+            if (m_image != null)
             {
-                m_pb.Image.Dispose();
-                m_pb.Image = null;
+                m_image.Dispose();
+                m_image = null;
             }
             m_image = LoadImage(file);
             m_pb.Refresh();

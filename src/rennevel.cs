@@ -128,8 +128,8 @@ namespace rennevel
         }
 
         /// <summary>
-        /// Splits split0 in two along the opposite direction: its current first child moves into
-        /// one new split and the given frame into the other.
+        /// Splits split0 in two along the opposite direction: its current children move into one
+        /// new split and the given frame into the other.
         /// </summary>
         public void NewView(Ko2SplitView split0, Ko2FrameView frame)
         {
@@ -145,13 +145,13 @@ namespace rennevel
                 splitView2 = new Ko2SplitViewH();
             }
 
-            var container = (Ko2ContainerView)split0.Controls[0];
-            splitView1.Add(container);
+            foreach (var container in split0.m_views.ToArray())
+            {
+                splitView1.Add(container);
+            }
             splitView2.Add(frame);
 
-            // Remove then Clear empties split0 so it holds only the two new splits, each at ratio
-            // 0.5.
-            split0.Remove(container);
+            // Clear empties split0 so it holds only the two new splits, each at ratio 0.5.
             split0.Clear(); 
             split0.Add(splitView1);
             split0.Add(splitView2);

@@ -103,6 +103,13 @@ namespace rennevel.Tests
             Type("dir " + m_dir);
             Pick("< a.txt >");
             Assert.Equal("hello", ((Ko2TextView)FileView.Controls[0]).GetRichTextBox().Text);
+            var top = m_dir.Split('/')[1];
+            Type("dir /");
+            Pick("[ " + top + " ]");
+            Assert.Equal("/" + top, Folder.GetRichTextBox().Lines[1]);
+            Pick("[ .. ]");
+            Pick("[ " + top + " ]");
+            Assert.Equal("/" + top, Folder.GetRichTextBox().Lines[1]);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -75,8 +76,9 @@ namespace rennevel.Tests
         public void DirAfterANewEmptyPane_OpensTheFolderPane()
         {
             Chord(Keys.W, Keys.N);
+            var empty = Titles()[1];
             Type("dir " + m_dir);
-            Assert.Equal(new[] { "Console", "Folder" }, Titles());
+            Assert.Equal(new[] { "Console", empty, "Folder" }, Titles());
         }
 
         [Fact]
@@ -84,7 +86,13 @@ namespace rennevel.Tests
         {
             Chord(Keys.W, Keys.N);
             Chord(Keys.W, Keys.N);
+            var last = Titles()[2];
             CloseFrame(Frames(Root)[1]);
+            Assert.Equal(new[] { "Console", last }, Titles());
+            var frames = Frames(Root);
+            Assert.Equal(Root.ClientSize.Height, frames[0].Height);
+            Assert.Equal(Root.ClientSize.Width, frames[0].Width + frames[1].Width);
+            CloseFrame(frames[1]);
             Assert.Equal(new[] { "Console" }, Titles());
             Assert.Equal(Root.ClientSize, m_form.ConsoleView.Holder.Size);
 
@@ -92,7 +100,7 @@ namespace rennevel.Tests
             Type("view " + m_dir + "/a.txt");
             CloseFrame(Folder.Holder);
             Assert.Equal(new[] { "Console", "FileView" }, Titles());
-            var frames = Frames(Root);
+            frames = Frames(Root);
             Assert.Equal(Root.ClientSize.Width, frames[0].Width);
             Assert.Equal(Root.ClientSize.Height, frames[0].Height + frames[1].Height);
         }
@@ -121,6 +129,10 @@ namespace rennevel.Tests
             Assert.Equal(new[] { 1.5f, 0, 0, 1.5f, 15, 10 }, matrix());
             Click(box, 1, 1, MouseButtons.Right);
             Assert.Equal(new[] { 1f, 0, 0, 1f, 0, 0 }, matrix());
+            var shown = (Image)typeof(Ko2ImageView).GetField("m_image", BindingFlags.NonPublic | BindingFlags.Instance)
+                                                   .GetValue(image);
+            Type("view " + m_dir + "/c.png");
+            Assert.Throws<System.ArgumentException>(() => shown.Width);
         }
     }
 }
