@@ -34,7 +34,7 @@ namespace rennevel
             m_rtb.DragDrop += Ko2ConsoleView_DragDrop;
             // Only KeyDown is hooked here; the PreviewKeyDown handler below is never attached in
             // this constructor.
-            m_rtb.KeyDown += Ko2TextView_KeyDown;
+            m_rtb.KeyDown += Ko2ConsoleView_KeyDown;
         }
 
         private void Ko2ConsoleView_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -42,14 +42,14 @@ namespace rennevel
             Desktop.ChangeActiveFrame(Holder);
         }
 
-        void Ko2TextView_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
+        void Ko2ConsoleView_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
         {
             // Marks every key as an input key so navigation keys reach KeyDown instead of being
             // consumed by the form.
             e.IsInputKey = true;     // DO NOT DELETE.
         }
 
-        void Ko2TextView_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        void Ko2ConsoleView_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return)
             {

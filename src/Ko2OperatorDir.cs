@@ -25,13 +25,13 @@ namespace rennevel
             sb.Append(di.FullName + "\n\n");
             sb.Append("[ .. ]\n");
 
-            var list0 = di.EnumerateDirectories();
-            foreach (var item in list0)
+            var directories = di.EnumerateDirectories();
+            foreach (var item in directories)
             {
                 sb.Append("[ " + item.Name + " ]\n");
             }
-            var list1 = di.EnumerateFiles("*", SearchOption.TopDirectoryOnly);
-            foreach (var item in list1)
+            var files = di.EnumerateFiles("*", SearchOption.TopDirectoryOnly);
+            foreach (var item in files)
             {
                 sb.Append("< " + item.Name + " >\n");
             }

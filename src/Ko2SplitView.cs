@@ -61,10 +61,10 @@ namespace rennevel
         /// <summary>
         /// m_ratios is not shrunk, so until the next Add it may be longer than m_views.
         /// </summary>
-        public void Remove(Ko2ContainerView splitView)
+        public void Remove(Ko2ContainerView containerView)
         {
-            m_views.Remove(splitView);
-            this.Controls.Remove(splitView);
+            m_views.Remove(containerView);
+            this.Controls.Remove(containerView);
         }
 
         public void Clear()
@@ -108,17 +108,17 @@ namespace rennevel
         /// stays the same. Example with 3 views at 1/3 and value 0.5: d = (0.333-0.5)/2 = -0.083,
         /// giving 0.5/0.25/0.25. With a single child this divides by zero.
         /// </summary>
-        public void SetRatio(Ko2ContainerView frame, double value)
+        public void SetRatio(Ko2ContainerView containerView, double value)
         {
             for (int i = 0; i < m_views.Count; i++)
             {
-                if (frame == m_views[i])
+                if (containerView == m_views[i])
                 {
                     double d = (m_ratios[i] - value)/(m_views.Count - 1);
                     m_ratios[i] = value;
                     for (int j = 0; j < m_views.Count; j++)
                     {
-                        if (frame != m_views[j])
+                        if (containerView != m_views[j])
                         {
                             m_ratios[j] += d;
                         }
@@ -130,12 +130,12 @@ namespace rennevel
             throw new Exception("GetRaio: unknown view.");
         }
 
-        public double GetRatio(Ko2ContainerView frame)
+        public double GetRatio(Ko2ContainerView containerView)
         {
             Console.WriteLine("GetRaio " + m_views.Count);
             for (int i = 0; i < m_views.Count; i++)
             {
-                if (frame == m_views[i])
+                if (containerView == m_views[i])
                 {
                     return m_ratios[i];
                 }
