@@ -121,8 +121,7 @@ namespace rennevel
             {
                 sb.Append("C-");
             }
-            string keychar = new string(new char[] { (char)(keysym & KeySymMask) });
-            sb.Append(keychar);
+            sb.Append(new string(new char[] { (char)(keysym & KeySymMask) }));
             return sb.ToString();
         }
     }

@@ -95,8 +95,7 @@ namespace rennevel
         {
             // Splits on both the ASCII space and the full-width space (U+3000); empty entries are
             // dropped, so runs of spaces give no empty arguments.
-            var split = line.Split(new string[]{" ", "　"}, StringSplitOptions.RemoveEmptyEntries);
-            return split;
+            return line.Split(new string[]{" ", "　"}, StringSplitOptions.RemoveEmptyEntries);
         }
 
         protected void Eval(string line)

@@ -223,9 +223,8 @@ namespace rennevel
                          Math.Abs(e.Y - m_mouse.Y) > m_threshold);
                     if (m_dragging)
                     {
-                        DragDropEffects effect = 
-                            m_rtb.DoDragDrop(Folder.TrimEnd('\\', '/') + "\\" + m_selected, 
-                                             DragDropEffects.All);
+                        m_rtb.DoDragDrop(Folder.TrimEnd('\\', '/') + "\\" + m_selected, 
+                                         DragDropEffects.All);
                         // Clearing the selection stops MouseUp from also treating the drag as a
                         // click.
                         m_selected = null;                    

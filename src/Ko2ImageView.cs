@@ -113,8 +113,7 @@ namespace rennevel
             // Image.FromStream needs its stream to stay open for the life of the image, so the
             // file is read whole and closed at once, and the memory stream is left open.
             MemoryStream stream = new MemoryStream(File.ReadAllBytes(filename));
-            Image image = System.Drawing.Image.FromStream(stream);
-            return image;
+            return System.Drawing.Image.FromStream(stream);
         }
 
         /// <summary>
